@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Alrinor.Spider.BusinessCenter.Utils.Geometry;
 using Xunit;
 
@@ -81,6 +82,18 @@ namespace Alrinor.Spider.BusinessCenter.Utils.Tests
             Assert.Equal(node.GetHashCode(), new DoubleNode(1, 2).GetHashCode());
             Assert.False(node.Equals(new DoubleNode(2, 1)));
             Assert.False(node.Equals(null));
+        }
+
+        [Fact]
+        public void TwoDAndThreeDPointsAreNotEqualInEitherOrder()
+        {
+            var twoD = new TwoDPoint<double>(1, 2);
+            var threeD = new ThreeDPoint<double>(1, 2, 0);
+            Assert.False(twoD.Equals(threeD));
+            Assert.False(twoD.Equals((object)threeD));
+            Assert.False(threeD.Equals((object)twoD));
+            Assert.DoesNotContain(threeD, new HashSet<TwoDPoint<double>> { twoD });
+            Assert.True(threeD.Equals(new ThreeDPoint<double>(1, 2, 0)));
         }
     }
 }

@@ -17,9 +17,9 @@ namespace Alrinor.Spider.BusinessCenter.Utils.Geometry
 
         public override bool Equals(object obj)
         {
-            // The cast accepts subclasses, so the Z of a ThreeDPoint is not compared here.
+            // The cast accepts subclasses; a ThreeDPoint equals only another ThreeDPoint, which compares Z.
             var p = obj as TwoDPoint<TComparable>;
-            if (p == null)
+            if (p == null || (p is ThreeDPoint<TComparable>) != (this is ThreeDPoint<TComparable>))
             {
                 return false;
             }
@@ -29,7 +29,7 @@ namespace Alrinor.Spider.BusinessCenter.Utils.Geometry
 
         public bool Equals(TwoDPoint<TComparable> p)
         {
-            if (p == null)
+            if (p == null || (p is ThreeDPoint<TComparable>) != (this is ThreeDPoint<TComparable>))
             {
                 return false;
             }
