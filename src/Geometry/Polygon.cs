@@ -180,7 +180,7 @@ namespace Alrinor.Spider.BusinessCenter.Utils.Geometry
             // 1..Count covers every edge including the closing one. For 3 nodes: n2, n0, n1, n2,
             // n0.
             var polygon = new List<DoubleNode> { _nodeList[_nodeList.Count - 1] };
-            polygon.AddRange(_nodeList.GetRange(0, _nodeList.Count));
+            polygon.AddRange(_nodeList);
             polygon.Add(_nodeList[0]);
 
             var p = new DoubleNode(point);
