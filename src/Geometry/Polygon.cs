@@ -186,22 +186,22 @@ namespace Alrinor.Spider.BusinessCenter.Utils.Geometry
             var p = new DoubleNode(point);
             var q = new DoubleNode(point);
 
-            // xT and xW are the same point, so Intersect(xT, xW, a, h) holds when the point lies
-            // on edge h→a. Boundary points count as inside.
-            var xT = new DoubleNode(point);
-            var xW = new DoubleNode(point);
+            // pointStart and pointEnd are the same point, so Intersect(pointStart, pointEnd, a, h)
+            // holds when the point lies on edge h→a. Boundary points count as inside.
+            var pointStart = new DoubleNode(point);
+            var pointEnd = new DoubleNode(point);
             // p→q is a ray from the point towards large X, used to count edge crossings.
             q.X = double.MaxValue; // A begin of the line, non-inverted
 
             var turns = 0;
-            var lastPleft = 0;
+            var lastOffRayIndex = 0;
 
             for (var i = 1; i < _nodeList.Count + 1; i++)
             {
                 var a = polygon[i];
                 var h = polygon[i - 1];
 
-                if (Intersect(xT, xW, a, h))
+                if (Intersect(pointStart, pointEnd, a, h))
                 {
                     return true;
                 }
@@ -213,25 +213,25 @@ namespace Alrinor.Spider.BusinessCenter.Utils.Geometry
                 h = polygon[i];
                 if (!Intersect(a, h, p, q))
                 {
-                    h = polygon[lastPleft];
+                    h = polygon[lastOffRayIndex];
                     if (Intersect(a, h, p, q))
                     {
                         turns++;
                     }
-                    else if (i != lastPleft + 1 && CounterClockWise(p, q, polygon[lastPleft]) * CounterClockWise(p, q, polygon[i]) < 1)
+                    else if (i != lastOffRayIndex + 1 && CounterClockWise(p, q, polygon[lastOffRayIndex]) * CounterClockWise(p, q, polygon[i]) < 1)
                     {
                         turns++;
                     }
 
                     // Index of the latest vertex not on the ray. It starts at 0, which holds the
                     // last node.
-                    lastPleft = i;
+                    lastOffRayIndex = i;
                 }
             }
 
             // Check first
-            if (lastPleft != _nodeList.Count &&
-                CounterClockWise(p, q, polygon[lastPleft]) * CounterClockWise(p, q, polygon[1]) == 1)
+            if (lastOffRayIndex != _nodeList.Count &&
+                CounterClockWise(p, q, polygon[lastOffRayIndex]) * CounterClockWise(p, q, polygon[1]) == 1)
             {
                 turns--;
             }
